@@ -35,7 +35,7 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 			ChoiceDialogElement el = new ChoiceDialogElement(currentPage.WebElement, currentPage.WebUser.WebUserApplication, question, label1, label2, startIndex);
 			el.Width = 320;
 			el.Height = 200;
-			return currentPage.ModalWindowOpen(el, ref currentPage, _popupStyle);
+			return (int)currentPage.ModalWindowOpen(el, ref currentPage, _popupStyle);
 		}
 
 

@@ -216,7 +216,7 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 				Button buttonNo = new Button();
 				buttonNo.CssClass     = "button";
 				buttonNo.ID           = ButtonNoID;
-				buttonNo.Text         = GlobalFunctions.getText("#TxMSG1003",WebUser,false);
+				buttonNo.Text         = GlobalFunctions.getText("#TxMSG1004",WebUser,false);
 				buttonNo.Click       += new EventHandler(buttonClick);
 				buttonNo.Width        = Unit.Point(buttonWidth);
 				buttonsCell.Controls.Add(buttonNo);

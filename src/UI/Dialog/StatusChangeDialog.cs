@@ -57,8 +57,8 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 		}
 
 		/// <summary>
-		/// Builds the dialog element for a record and opens it as a modal layer. The int comes
-		/// straight from ModalWindowOpen.
+		/// Builds the dialog element for a record and opens it as a modal layer. Returns 0 once
+		/// the dialog has closed; its answer is not handed back.
 		/// </summary>
 		public static int create(ref RenderablePage currentPage, WebView webview, WebRecord record)
 		{
@@ -74,7 +74,8 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 			el.Width = 550;
 			el.Height = 500;			
 			
-			return currentPage.ModalWindowOpen(el, ref currentPage, _popupStyle);
+			currentPage.ModalWindowOpen(el, ref currentPage, _popupStyle);
+			return 0;
 		}
 
 		/// <summary>
@@ -289,6 +290,26 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 			GetTitle	(control);
 			GetStatus	(control);
 			GetBottom	(control);
+		}
+
+		/// <summary>
+		/// Adds the bottom bar: a Cancel button that closes the dialog through the close script.
+		/// </summary>
+		private void GetBottom(Control control)
+		{
+			Table t = new Table();
+			t.Width = Unit.Percentage(100);
+			TableRow r = new TableRow();
+			TableCell c = new TableCell();
+			c.HorizontalAlign = HorizontalAlign.Right;
+			System.Web.UI.HtmlControls.HtmlInputButton cancel = new System.Web.UI.HtmlControls.HtmlInputButton();
+			cancel.Value = GlobalFunctions.getText("#TxGUI1416", WebUser, false);
+			cancel.Attributes.Add("class", "button");
+			cancel.Attributes["onClick"] = GetCloseScript();
+			c.Controls.Add(cancel);
+			r.Cells.Add(c);
+			t.Rows.Add(r);
+			control.Controls.Add(t);
 		}
 
 		private void SetArrow(ref TableCell cell, string imageName,string currentUID)

@@ -1,0 +1,1 @@
+<%@ Page Language="C#" EnableSessionState="false" Inherits="Autodesk.Productstream.Compass.Webserver.UI.Dialog.StatusChangeDialog" %>
