@@ -25,7 +25,9 @@ namespace java.io
 
 		public void write(sbyte[] buffer, int offset, int length)
 		{
-			stream.Write((byte[])(System.Array)buffer, offset, length);
+			byte[] bytes = new byte[length];
+			System.Buffer.BlockCopy(buffer, offset, bytes, 0, length);
+			stream.Write(bytes, 0, length);
 		}
 
 		public void flush()

@@ -24,7 +24,9 @@ namespace java.util.zip
 		/// <summary>Reads from the current entry; -1 at its end.</summary>
 		public int read(sbyte[] buffer)
 		{
-			int length = zip.Read((byte[])(System.Array)buffer, 0, buffer.Length);
+			byte[] bytes = new byte[buffer.Length];
+			int length = zip.Read(bytes, 0, bytes.Length);
+			System.Buffer.BlockCopy(bytes, 0, buffer, 0, length);
 			return length == 0 ? -1 : length;
 		}
 	}

@@ -78,6 +78,65 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 			
 		}
 
+		/// <summary>
+		/// The element's name and message, the file input with its validator and the literal that
+		/// ok_ButtonClick fills; OK and Cancel in the button bar.
+		/// </summary>
+		protected override void createBodyContent(Control control) {
+			base.createBodyContent(control);
+			Table table=new Table();
+			table.Width=Unit.Percentage(100);
+			TableRow row=new TableRow();
+			TableCell cell=new TableCell();
+			cell.Font.Bold=true;
+			cell.Controls.Add(new LiteralControl(this.fileElement.DialogName));
+			row.Cells.Add(cell);
+			table.Rows.Add(row);
+			row=new TableRow();
+			cell=new TableCell();
+			cell.Controls.Add(new LiteralControl(this.fileElement.Message));
+			row.Cells.Add(cell);
+			table.Rows.Add(row);
+			row=new TableRow();
+			cell=new TableCell();
+			this.inputFile=new System.Web.UI.HtmlControls.HtmlInputFile();
+			this.inputFile.ID="inputFile";
+			this.FocusControl=this.inputFile;
+			cell.Controls.Add(this.inputFile);
+			// Shown by failValidation: the file does not have the requested extension, nor does
+			// an entry of the zip file.
+			this.fileValidator=new System.Web.UI.WebControls.CustomValidator();
+			this.fileValidator.Text=" * "+this.requestedExtension;
+			this.fileValidator.Display=ValidatorDisplay.Dynamic;
+			this.fileValidator.EnableClientScript=false;
+			cell.Controls.Add(this.fileValidator);
+			this.validLit=new Literal();
+			this.validLit.Visible=false;
+			cell.Controls.Add(this.validLit);
+			row.Cells.Add(cell);
+			table.Rows.Add(row);
+			control.Controls.Add(table);
+			row=new TableRow();
+			row.HorizontalAlign=HorizontalAlign.Right;
+			cell=new TableCell();
+			Button ok=new Button();
+			ok.ID=FileDialog.Button1ID;
+			ok.Width=Unit.Pixel(80);
+			ok.Text=GlobalFunctions.getText("#TxGUI1415", WebUser, false);
+			ok.CssClass="button";
+			ok.Click+=new EventHandler(this.ok_ButtonClick);
+			cell.Controls.Add(ok);
+			HtmlInputButton cancel=new HtmlInputButton();
+			cancel.ID=FileDialog.Button2ID;
+			cancel.Style.Add("width",Unit.Pixel(80).ToString());
+			cancel.Attributes.Add("class","button");
+			cancel.Value=GlobalFunctions.getText("#TxGUI1416", WebUser, false);
+			cancel.Attributes["onClick"]=this.GetCloseScript();
+			cell.Controls.Add(cancel);
+			row.Cells.Add(cell);
+			this.buttonBar.Rows.Add(row);
+		}
+
 		protected override void closeWindow(Object sender, EventArgs e) {	
 			this.WindowClose(_popupStyle);
 		}
