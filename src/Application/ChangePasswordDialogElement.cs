@@ -28,6 +28,14 @@ namespace Autodesk.Productstream.Compass.Webserver.Application
 		}
 
 		/// <summary>
+		/// The folder that the dialog works in.
+		/// </summary>
+		public override WebFolder Folder
+		{
+			get { return infoFolder; }
+		}
+
+		/// <summary>
 		/// Drops the folder and record references after the base dispose runs.
 		/// </summary>
 		protected override void OnDispose()
