@@ -9,7 +9,8 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Pages
 		/// <summary>
 		/// Shows the dialog of element in a layer over this page and returns its answer: the layer,
 		/// an iframe of the element's size showing its page, goes out at once; the request then
-		/// waits until the dialog page answers, ends the element and removes the layer.
+		/// waits until the dialog page answers (null if the request's time runs out first), ends the
+		/// element and removes the layer.
 		/// </summary>
 		public object ModalWindowOpen(WebElement element, ref RenderablePage currentPage, string popupStyle)
 		{
@@ -21,7 +22,9 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Pages
 				+ "<iframe src=\"" + getPagePath(dialog.PageName) + "?element=" + dialog.Id + "\" width=\"" + dialog.Width + "\" height=\"" + dialog.Height
 				+ "\" frameborder=\"0\" style=\"display:block;margin:60px auto;background:#fff\"></iframe></div>");
 			Response.Flush();
-			object answer = dialog.WaitForAnswer(() => Response.IsClientConnected);
+			// A browser that went away may not be noticed, so the wait ends with the request's time.
+			DateTime end = Context.Timestamp.AddSeconds(Server.ScriptTimeout);
+			object answer = dialog.WaitForAnswer(() => Response.IsClientConnected && DateTime.Now < end);
 			dialog.Dispose();
 			Response.Write("<script type=\"text/javascript\">var l = document.getElementById('" + layer + "'); l.parentNode.removeChild(l);</script>");
 			return answer;
