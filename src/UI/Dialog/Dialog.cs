@@ -59,7 +59,11 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 		{
 			WebElement = WebUserApplication.Find(Request.QueryString["element"]) as DialogElement;
 			if (WebElement == null)
-				throw new HttpException(404, "The dialog has ended.");
+			{
+				// The dialog has ended.
+				Response.StatusCode = 404;
+				Response.End();
+			}
 			WebUser = WebElement.User;
 			base.OnInit(e);
 		}
