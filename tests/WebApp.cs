@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Http;
+using System.Net.Http.Headers;
 using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -120,7 +121,9 @@ public sealed class OpenDialog
 		foreach (KeyValuePair<string, string> field in hiddenFields())
 			form.Add(new StringContent(field.Value), field.Key);
 		form.Add(new StringContent("OK"), "Button1");
-		form.Add(new ByteArrayContent(content), "inputFile", fileName);
+		ByteArrayContent file = new ByteArrayContent(content);
+		file.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "\"inputFile\"", FileName = "\"" + fileName + "\"" };
+		form.Add(file);
 		return Page = client.PostAsync(Url, form).Result.Content.ReadAsStringAsync().Result;
 	}
 
