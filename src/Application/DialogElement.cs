@@ -1,6 +1,5 @@
 using System;
 using System.Threading;
-using Autodesk.Productstream.Compass.Webserver.ComInterop;
 
 namespace Autodesk.Productstream.Compass.Webserver.Application
 {
@@ -13,6 +12,7 @@ namespace Autodesk.Productstream.Compass.Webserver.Application
 		public readonly WebElement CreatingElement;
 		public readonly string Title;
 		public string PageName;
+		/// <summary>The size of the dialog's iframe; a create() that sets none keeps 400 x 150.</summary>
 		public int Width = 400;
 		public int Height = 150;
 		/// <summary>The layer that ModalWindowOpen shows the dialog in.</summary>
