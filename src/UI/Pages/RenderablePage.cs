@@ -16,7 +16,7 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Pages
 		{
 			DialogElement dialog = (DialogElement)element;
 			dialog.PopupStyle = popupStyle;
-			WebUser.WebUserApplication.Register(dialog);
+			dialog.Application.Register(dialog);
 			string layer = popupStyle + dialog.Id;
 			Response.Write("<div id=\"" + layer + "\" class=\"" + popupStyle + "\" style=\"position:fixed;left:0;top:0;width:100%;height:100%;z-index:100;background:rgba(0,0,0,0.3)\">"
 				+ "<iframe src=\"" + getPagePath(dialog.PageName) + "?element=" + dialog.Id + "\" width=\"" + dialog.Width + "\" height=\"" + dialog.Height
