@@ -95,6 +95,10 @@ public class PlainDialogTests
 		Assert.Equal("c", selected);
 		dialog.Post("Button1", "OK");
 		Assert.Equal("2", dialog.Answer());
+
+		dialog = new OpenDialog(app, "dialog=ChoiceDialog&question=Pick&label1=Which%3F&label2=a%0Ab&startIndex=9");
+		dialog.Post("Button1", "OK");
+		Assert.Equal("0", dialog.Answer());
 	}
 
 	[Fact]

@@ -138,7 +138,7 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 			grid.AutoGenerateColumns = false;
 			grid.DataSource = dt;
 			grid.DataBind();			
-			// An out-of-range start index falls back to the first row.
+			// An out-of-range start index falls back to the first row, which OK then answers.
 			if (choiceElement.StartElement < grid.Items.Count) 
 			{
 				grid.SelectedIndex = choiceElement.StartElement;
@@ -146,6 +146,7 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 			else 
 			{
 				grid.SelectedIndex = 0;
+				choiceElement.StartElement = 0;
 			}
 		}
 		
