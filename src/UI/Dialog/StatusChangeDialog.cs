@@ -266,13 +266,12 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 				row.Cells.Add( cell );
 			}
 			cell = new TableCell();
-			// Null or empty UID adds no button cell, which keeps the row's cell count uneven on
-			// the padded side.
+			// Null or empty UID leaves the button cell empty, so the padded side keeps both cells.
 			if(currentUID != null && currentUID != string.Empty)
 			{	
 			NewStatusButton(ref cell, 0, currentUID);
-			row.Cells.Add( cell );
 			}
+			row.Cells.Add( cell );
 			if( isBackward )
 			{
 				cell = new TableCell();
