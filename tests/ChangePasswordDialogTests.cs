@@ -30,6 +30,9 @@ public class ChangePasswordDialogTests
 		OpenDialog dialog = open();
 		Assert.Contains("The new password must have at least 6 characters.", dialog.Page);
 		Assert.Equal("8, secret99, demo1234", change(dialog, "demo1234", "secret99", "secret99"));
+
+		dialog = new OpenDialog(app, "user=ada&dialog=ChangePasswordDialog&folder=Projects&record=R1&minPasswordLength=6");
+		Assert.Equal("8, secret99, say&quot;cheese&quot;", change(dialog, "say\"cheese\"", "secret99", "secret99"));
 	}
 
 	[Theory]

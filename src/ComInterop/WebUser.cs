@@ -32,6 +32,12 @@ namespace Autodesk.Productstream.Compass.Webserver.ComInterop
 			return Session.GetEnv(name);
 		}
 
+		/// <summary>Sets an environment variable of the user's session.</summary>
+		public void SetEnv(string name, string value)
+		{
+			Session.CallFunction(null, "___Environment", name + "=" + value, string.Empty);
+		}
+
 		public string Substitute(string expr)
 		{
 			return Session.Substitute(expr, null);

@@ -53,10 +53,11 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 		{			
 			string newPwd = this.newPassword.Text;
 			string oldPwd = this.oldPassword.Text;
-			// The old password is placed inside a quoted substitution expression, so the cipher
-			// computed here must match the stored one exactly.
-			string pwdCompString = "#(=mkPassWord(\"" + oldPwd + "\"))";
-			string unicodePwdCompString = "#(=mkUnicodePassWord(\"" + oldPwd + "\"))";
+			// The old password reaches the substitution expression as a variable, so its text is
+			// hashed as typed and never read as expression code.
+			WebUser.SetEnv("typedOldPWD", oldPwd);
+			string pwdCompString = "#(==mkPassWord(\"$typedOldPWD\"))";
+			string unicodePwdCompString = "#(==mkUnicodePassWord(\"$typedOldPWD\"))";
 
 			//Check old password
 			string cipherPwd = WebUser.GetEnv("oldCipherPWD");
@@ -72,6 +73,7 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 			{
 				oldComplete = WebUser.Substitute(pwdCompString);
 			}		
+			WebUser.SetEnv("typedOldPWD", string.Empty);
 
 			// Different to old password?			
 			if (oldComplete != cipherPwd)

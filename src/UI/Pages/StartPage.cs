@@ -16,7 +16,8 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Pages
 	/// The web app's default page, standing in for the rest of the web server that opens the
 	/// dialogs. ?dialog=MessageDialog&amp;title=T&amp;message=M&amp;flags=259 calls that dialog's
 	/// create() with the query's values by parameter name (a record and a folder by their names
-	/// in the server's data file) and shows its answer.
+	/// in the server's data file) and shows its answer. A new session signs in as the query's user,
+	/// else as the user that web.config sets.
 	/// </summary>
 	public class StartPage : RenderablePage
 	{
@@ -29,7 +30,7 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Pages
 			if (application == null)
 			{
 				string dataFile = Path.Combine(HttpRuntime.AppDomainAppPath, ConfigurationManager.AppSettings["ServerData"]);
-				Session["WebUserApplication"] = application = new WebUserApplication(CompassServer.Open(Path.GetFullPath(dataFile)).SignIn(ConfigurationManager.AppSettings["User"]));
+				Session["WebUserApplication"] = application = new WebUserApplication(CompassServer.Open(Path.GetFullPath(dataFile)).SignIn(Request.QueryString["user"] ?? ConfigurationManager.AppSettings["User"]));
 			}
 			WebUser = application.User;
 			WebElement = new WebElement("StartPage", application);
