@@ -33,8 +33,8 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 		public static object[] create(ref RenderablePage currentPage, WebFolder folder, WebRecord record, int minPasswordLength)
 		{
 			ChangePasswordDialogElement element = new ChangePasswordDialogElement(
-				((BasePage)currentPage).WebElement,
-				((BasePage)currentPage).WebUser.WebUserApplication,				
+				currentPage.WebElement,
+				currentPage.WebUser.WebUserApplication,				
 				folder,
 				record);
 			element.Width = 435;

@@ -49,8 +49,8 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 			if(isHandleableFlag(flags))
 			{		
 				FileDialogElement element = new FileDialogElement(
-					((BasePage)currentPage).WebElement, 
-					((BasePage)currentPage).WebUser.WebUserApplication,
+					currentPage.WebElement, 
+					currentPage.WebUser.WebUserApplication,
 					name, msg, path, ext, flags);				
 				return (String)currentPage.ModalWindowOpen(element, ref currentPage, _popupStyle);					
 			}

@@ -17,7 +17,7 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 	/// <summary>
 	/// Summary description for InfoDialog.
 	/// </summary>
-	public class InfoDialog : Autodesk.Productstream.Compass.Webserver.UI.Dialog.Dialog
+	public class InfoDialog : Dialog
 	{
 		/// <summary>
 		/// Content is drawn in two layers. The logo sits at z-index 1, and every label with class

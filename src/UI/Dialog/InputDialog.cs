@@ -113,8 +113,8 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 		/// </summary>
 		public static String create(ref RenderablePage currentPage, String title, String message, String labelOk, String labelCancel) {
 			InputDialogElement element = new InputDialogElement(
-				((BasePage)currentPage).WebElement,
-				((BasePage)currentPage).WebUser.WebUserApplication,
+				currentPage.WebElement,
+				currentPage.WebUser.WebUserApplication,
 				title, message, labelOk, labelCancel);
 			element.Width = 500;
 			element.Height = 150;

@@ -14,7 +14,7 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 	/// <summary>
 	/// Message Dialog
 	/// </summary>
-	public class MessageDialog : Autodesk.Productstream.Compass.Webserver.UI.Dialog.Dialog
+	public class MessageDialog : Dialog
 	{
 		/// <summary>
 		/// Kept as a field and refilled on each body build from the element's Message.

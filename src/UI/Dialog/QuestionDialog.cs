@@ -15,7 +15,7 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 	/// <summary>
 	/// Summary description for QuestionDialog.
 	/// </summary>
-	public class QuestionDialog : Autodesk.Productstream.Compass.Webserver.UI.Dialog.Dialog
+	public class QuestionDialog : Dialog
 	{
 		private QuestionDialogElement questionElement;
 		static string _popupStyle = "uplayer";
