@@ -112,10 +112,10 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 			}
 
 			// New password dont exeed database maximum length
-			if(newPwd.Length > 80)
+			if(newPwd.Length > ChangePasswordDialogElement.MaxPasswordLength)
 			{
 				string tooLongMsg = WebUser.Substitute("#TxPWD5113");
-				tooLongMsg = tooLongMsg.Replace("$MaxPWDLen", "80");
+				tooLongMsg = tooLongMsg.Replace("$MaxPWDLen", ChangePasswordDialogElement.MaxPasswordLength.ToString());
 				ReturnFromModalWindow(new Object[]{0, null, null, tooLongMsg}, _popupStyle);
 				return;
 			}			
@@ -132,7 +132,7 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 			}			
 			// The old password is checked against the same 80-character limit, and an overlong one
 			// is reported through the -2 status instead of a message.
-			if( newPasswordLength > 0 && oldPwd != null && oldPwd.Length > 0 && oldPwd.Length > 80 )
+			if( newPasswordLength > 0 && oldPwd != null && oldPwd.Length > 0 && oldPwd.Length > ChangePasswordDialogElement.MaxPasswordLength )
 			{
 				// set error code for exceeding old password length
 				newPasswordLength = -2;

@@ -210,8 +210,7 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 			cell.BorderWidth = Unit.Pixel(0);
 
 			Button buttonClose = new Button();
-			// This ID matches the ButtonOkID constant.
-			buttonClose.ID = "ButtonOK";
+			buttonClose.ID = ButtonOkID;
 			buttonClose.Width = Unit.Pixel(80);
 			buttonClose.Text  = GlobalFunctions.getText("#TxGUI1415",WebUser,false);
 			buttonClose.Click += new EventHandler(buttonClick);
@@ -229,8 +228,7 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 		/// </summary>		
 		private void buttonClick(object sender, System.EventArgs e)
 		{
-			// The value 1 equals IDOK.
-			ReturnFromModalWindow(1,_popupStyle);
+			ReturnFromModalWindow(IDOK,_popupStyle);
 		}
 
 	}
