@@ -56,12 +56,4 @@ namespace java.io
 			stream = new FileStream(name, append ? FileMode.Append : FileMode.Create, FileAccess.Write);
 		}
 	}
-
-	public class BufferedOutputStream : OutputStream
-	{
-		public BufferedOutputStream(OutputStream output, int size)
-		{
-			stream = new BufferedStream(output.stream, size);
-		}
-	}
 }

@@ -169,8 +169,7 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 			// becomes "8" for a minimum of 8.
 			if (element.MinPasswordLength>0)
 			{
-				string minPasswordLength;
-				minPasswordLength = ("<br>" + GlobalFunctions.substitute("#TxPWD5111", null, this.Folder, WebUser));
+				string minPasswordLength = "<br>" + GlobalFunctions.substitute("#TxPWD5111", null, this.Folder, WebUser);
 				minPasswordLength = minPasswordLength.Replace("$passwordLen", this.element.MinPasswordLength.ToString());
 				msg += minPasswordLength;
 			}

@@ -356,7 +356,6 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 					System.IO.Directory.CreateDirectory(directoryname);
 				}
 				outStream = new FileOutputStream(file, false);
-				BufferedOutputStream bout = new BufferedOutputStream (outStream, BUFFER_SIZE);
 				sbyte[] buf = new sbyte[BUFFER_SIZE];
 				int len;
 				// Reading stops at the end of the current zip entry, not the end of the archive,

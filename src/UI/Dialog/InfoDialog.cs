@@ -162,13 +162,11 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 	
 			cell.Controls.Add(left);	
 
-			int widths = 10;
 			int posT   = 170;
 			left = new Label();
 			left.Text = "<pre>" + "Webserver Version " + CompassVersion.getAssemblyVersion() + "</pre>";
 			left.CssClass = "info";
-			widths = posT;
-			left.Style[HtmlTextWriterStyle.Top] = Unit.Pixel(widths).ToString();
+			left.Style[HtmlTextWriterStyle.Top] = Unit.Pixel(posT).ToString();
 			cell.Controls.Add(left);
 
 			left = new Label();
@@ -186,8 +184,7 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 			left = new Label();
 			left.Text = "<pre>" + WebUser.Substitute("#TxCMP4999") + ":" + "<br />" + WebUser.Substitute("$LicenceName") + "<br />" + WebUser.Substitute("$LicenceCompany") + "</pre>";
 			left.CssClass = "info";
-			widths = posT + 80;
-			left.Style[HtmlTextWriterStyle.Top] = Unit.Pixel(widths).ToString();
+			left.Style[HtmlTextWriterStyle.Top] = Unit.Pixel(posT+80).ToString();
 			cell.Controls.Add(left);
 
 			left = new Label();

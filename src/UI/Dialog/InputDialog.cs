@@ -58,11 +58,9 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 			row=new TableRow();
 			cell=new TableCell();
 			cell.ColumnSpan=3;
-			string textValue=string.Empty;
 			inputBox=new TextBox();
 			inputBox.ID=InputDialog.inputBoxID;
-			textValue=string.Empty;
-			inputBox.Text=textValue;
+			inputBox.Text=string.Empty;
 			inputBox.Width=Unit.Percentage(98);
 			// Both a text change and the OK click return the typed value; the returnedModal guard
 			// keeps the answer from being returned twice in one postback.

@@ -55,9 +55,8 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 
 			bottomRow.Cells.Add(cell);
 
-			string tmpLabel = questionElement.Label2;
 			//Only draw second button if label is declared
-			if (tmpLabel!=null && tmpLabel!="")
+			if (!string.IsNullOrEmpty(questionElement.Label2))
 			{
 				Button button2 = new Button();
 				button2.CssClass = "button";
@@ -67,9 +66,8 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 				cell.Controls.Add(button2);
 			}
 
-			tmpLabel = questionElement.Label3;
 			//Only draw third button if label is declared
-			if (tmpLabel!=null && tmpLabel!="")
+			if (!string.IsNullOrEmpty(questionElement.Label3))
 			{
 				Button button3 = new Button();
 				button3.CssClass = "button";

@@ -90,11 +90,8 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 			TableRow r = new TableRow();
 			TableCell c = new TableCell();
 			
-			string StatusDecription;
-			StatusDecription= this.m_statusChangeElement.StatusRecord.Substitute("#TxSTAT128");
-			c = new TableCell();
 			c.Attributes.Add("class", "description");
-			c.Text = StatusDecription;
+			c.Text = this.m_statusChangeElement.StatusRecord.Substitute("#TxSTAT128");
 			r.Cells.Add(c);
 			t.Rows.Add(r);
 			control.Controls.Add(t);
