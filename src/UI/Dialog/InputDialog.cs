@@ -88,19 +88,19 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 			cell.Controls.Add(ok);
 			row.Cells.Add(cell);
 			cell=new TableCell();	
-			System.Web.UI.HtmlControls.HtmlInputButton calcel = new System.Web.UI.HtmlControls.HtmlInputButton();	
-			calcel.Style.Add("width",Unit.Pixel(80).ToString());
-			calcel.ID=InputDialog.Button2ID;		
-			calcel.Attributes.Add("class","button");			
-			calcel.Value=this.dialogElement.LabelCancel;
+			System.Web.UI.HtmlControls.HtmlInputButton cancel = new System.Web.UI.HtmlControls.HtmlInputButton();	
+			cancel.Style.Add("width",Unit.Pixel(80).ToString());
+			cancel.ID=InputDialog.Button2ID;		
+			cancel.Attributes.Add("class","button");			
+			cancel.Value=this.dialogElement.LabelCancel;
 			// The cancel button is a plain HTML button, so it only closes through the client
 			// script; without a script it does nothing.
 			String closeScript = base.GetCloseScript();
 			if( closeScript != null && closeScript.Length > 0 ) {
-				calcel.Attributes["onClick"] = closeScript;
+				cancel.Attributes["onClick"] = closeScript;
 			}
 			cell.Width=Unit.Pixel(80);
-			cell.Controls.Add(calcel);
+			cell.Controls.Add(cancel);
 			row.Cells.Add(cell);
 			base.buttonBar.Controls.Add(row);
 		}

@@ -39,19 +39,19 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 			// XOffset 6 and 40 characters: 6*40*3 = 720, then /2 = 360, then +32 = 392. An empty
 			// message gives 32.
 			int calcWidth = currentPage.WebUser.XOffset * message.Length * 3/2 + defaultIconSize;
-			int calcHeigth = 80;
+			int calcHeight = 80;
 
 			// Past 300 the width is capped, and the height gains 2*XOffset for each full 300 of
 			// computed width. In the example, 392/300 = 1, so the height becomes 80 + 12 = 92 and
 			// the width 300.
 			if(calcWidth>300)
 			{
-				calcHeigth += currentPage.WebUser.XOffset * 2 * (calcWidth/300);
+				calcHeight += currentPage.WebUser.XOffset * 2 * (calcWidth/300);
 				calcWidth = 300;
 			}
 			
 			webElement.Width  = calcWidth; 
-			webElement.Height = calcHeigth;
+			webElement.Height = calcHeight;
 			currentPage.ModalWindowOpen( webElement, ref currentPage, _popupStyle);
 			// Always returns 0. This method does not hand back the ModalWindowOpen result.
 			return 0;
@@ -299,14 +299,14 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 		/// Build tabs for keyboard navigation
 		/// For all items without a given TabIndex
 		/// </summary>		
-		private void buildTabs(System.Web.UI.ControlCollection collection, short i)
+		private void buildTabs(System.Web.UI.ControlCollection collection, short tabIndex)
 		{
 			// The cast to Button holds only while buttonsCell contains nothing but buttons.
 			foreach (Button button in collection)
 			{
 				if(button.TabIndex == 0)
 				{
-					button.TabIndex = i;
+					button.TabIndex = tabIndex;
 				}
 			}
 		}
