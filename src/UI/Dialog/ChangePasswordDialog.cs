@@ -16,9 +16,9 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 		private ChangePasswordDialogElement element;
 		protected Button submitButton = new Button();
 		protected HtmlInputButton cancelButton = new HtmlInputButton();
-		protected Label oldKenn = new Label();
-		protected Label newKenn = new Label();
-		protected Label againNewKenn = new Label();
+		protected Label oldPasswordLabel = new Label();
+		protected Label newPasswordLabel = new Label();
+		protected Label newPasswordConfirmLabel = new Label();
 		protected Label messageText = new Label();
 		protected TextBox oldPassword = new TextBox();
 		protected TextBox newPassword = new TextBox();
@@ -185,8 +185,8 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 			row = new TableRow ();
 			cell = new TableCell ();
 			cell.Style.Add (textAlign, textRight);			
-			this.oldKenn.Text = GlobalFunctions.getText("#TxPWD5003", WebUser, true);
-			cell.Controls.Add (this.oldKenn);
+			this.oldPasswordLabel.Text = GlobalFunctions.getText("#TxPWD5003", WebUser, true);
+			cell.Controls.Add (this.oldPasswordLabel);
 			row.Cells.Add (cell);
 			cell = new TableCell ();			
 			this.oldPassword.Text = string.Empty;			
@@ -198,8 +198,8 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 			row = new TableRow ();
 			cell = new TableCell ();
 			cell.Style.Add (textAlign, textRight);			
-			this.newKenn.Text = GlobalFunctions.getText("#TxPWD5004", WebUser, true) ;
-			cell.Controls.Add (this.newKenn);
+			this.newPasswordLabel.Text = GlobalFunctions.getText("#TxPWD5004", WebUser, true) ;
+			cell.Controls.Add (this.newPasswordLabel);
 			row.Cells.Add (cell);
 			cell = new TableCell ();			
 			this.newPassword.Text = string.Empty;
@@ -210,8 +210,8 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 			row = new TableRow ();
 			cell = new TableCell ();
 			cell.Style.Add (textAlign, textRight);
-			this.againNewKenn.Text = GlobalFunctions.getText("#TxPWD5005", WebUser, false) ;
-			cell.Controls.Add (this.againNewKenn);
+			this.newPasswordConfirmLabel.Text = GlobalFunctions.getText("#TxPWD5005", WebUser, false) ;
+			cell.Controls.Add (this.newPasswordConfirmLabel);
 			row.Cells.Add (cell);
 			cell = new TableCell ();
 			this.newPasswordConfirm.Text = string.Empty;
