@@ -81,7 +81,7 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 		/// <summary>
 		/// Adds a single-cell table that holds the localized heading text from the status record.
 		/// </summary>
-		private void GetTitle(Control control)
+		private void AddTitle(Control control)
 		{
 			Table t = new Table();
 			t.Width = Unit.Percentage(100);
@@ -102,24 +102,24 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 		/// Lays out the target statuses in rows, with one list on the left and one on the right of
 		/// the current-status cell.
 		/// </summary>
-		private void GetStatus(Control control)
+		private void AddStatus(Control control)
 		{
-			string[] forward = new string[0];
-			string fnodes = m_statusChangeElement.StatusRecord.Substitute("#(Statusnextuid backward:v0)");
+			string[] backward = new string[0];
+			string bnodes = m_statusChangeElement.StatusRecord.Substitute("#(Statusnextuid backward:v0)");
 
 			// The ":v0" form is only used to test for an empty list. The full space-separated UID
 			// list is fetched only when it has content.
-			if(fnodes != null && fnodes != string.Empty)
-				forward = m_statusChangeElement.StatusRecord.Substitute("#(Statusnextuid backward)").Split(new char[]{' '});
-		
-			string[] backward = new string[0];
-			string bnodes = m_statusChangeElement.StatusRecord.Substitute("#(Statusnextuid forward:v0)");
 			if(bnodes != null && bnodes != string.Empty)
-				backward = m_statusChangeElement.StatusRecord.Substitute("#(Statusnextuid forward)").Split(new char[]{' '});
+				backward = m_statusChangeElement.StatusRecord.Substitute("#(Statusnextuid backward)").Split(new char[]{' '});
+		
+			string[] forward = new string[0];
+			string fnodes = m_statusChangeElement.StatusRecord.Substitute("#(Statusnextuid forward:v0)");
+			if(fnodes != null && fnodes != string.Empty)
+				forward = m_statusChangeElement.StatusRecord.Substitute("#(Statusnextuid forward)").Split(new char[]{' '});
 
 		    // Takes the longer list's length, so 3 left and 1 right give 3 rows, and the shorter
 		    // side is padded.
-		    int NumRows = backward.Length > forward.Length ? backward.Length : forward.Length;
+		    int numRows = forward.Length > backward.Length ? forward.Length : backward.Length;
 
 		    Table tb = new Table();
 			tb.CellPadding = 0;
@@ -128,13 +128,13 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 			tb.Width = Unit.Percentage(100);
 			tb.Height = Unit.Percentage(100);		    			
 			// Zero rows when both lists are empty, so no current-status cell is drawn either.
-			for(int row=0; row<NumRows; row++)
+			for(int row=0; row<numRows; row++)
 			{
 				string status = string.Empty;
 				TableRow tr = new TableRow();
-				if(forward.Length > row)
+				if(backward.Length > row)
 				{	
-				status = forward[row];
+				status = backward[row];
 				addStatusCell(ref tr, status, true );
 				}
 				else
@@ -148,13 +148,13 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 					TableCell c = new TableCell();
 					// An empty UID means "current status": it draws a plain icon and description
 					// with no link.
-					NewStatusButton(ref c, NumRows,string.Empty);
+					NewStatusButton(ref c, numRows,string.Empty);
 					tr.Cells.Add( c );
 				}
 
-				if(backward.Length > row)
+				if(forward.Length > row)
 				{	
-				status = backward[row];
+				status = forward[row];
 				addStatusCell(ref tr, status, false );
 				}
 				else
@@ -283,15 +283,15 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 		/// </summary>
 		private void CreateStatusChange(Control control)
 		{
-			GetTitle	(control);
-			GetStatus	(control);
-			GetBottom	(control);
+			AddTitle	(control);
+			AddStatus	(control);
+			AddBottom	(control);
 		}
 
 		/// <summary>
 		/// Adds the bottom bar: a Cancel button that closes the dialog through the close script.
 		/// </summary>
-		private void GetBottom(Control control)
+		private void AddBottom(Control control)
 		{
 			Table t = new Table();
 			t.Width = Unit.Percentage(100);
