@@ -99,29 +99,29 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 			iLogo.ImageUrl = Utils.getWebImageUrl("infodialog.gif",this);
 			cell.Controls.Add(iLogo);
 
-			Label left = new Label();
-			left.Text = "<pre>Trademarks and credits:</pre>";
+			Label label = new Label();
+			label.Text = "<pre>Trademarks and credits:</pre>";
 			// The credits column starts 300px from the left. The heading is at 170 and the
 			// bordered box at 190, just below it.
-			left.Style[HtmlTextWriterStyle.Left] = Unit.Pixel(300).ToString();
-			left.Style[HtmlTextWriterStyle.Top]  = Unit.Pixel(170).ToString();	
-			left.CssClass = "info";
-			cell.Controls.Add(left);
+			label.Style[HtmlTextWriterStyle.Left] = Unit.Pixel(300).ToString();
+			label.Style[HtmlTextWriterStyle.Top]  = Unit.Pixel(170).ToString();	
+			label.CssClass = "info";
+			cell.Controls.Add(label);
 
 
-			left = new Label();
-			left.Style[HtmlTextWriterStyle.Left] = Unit.Pixel(300).ToString();
-			left.Style[HtmlTextWriterStyle.Top] = Unit.Pixel(190).ToString();				
-			left.Style[HtmlTextWriterStyle.BorderStyle]= "solid";
-			left.Style[HtmlTextWriterStyle.BorderWidth] = "1";
-			left.Style[HtmlTextWriterStyle.BorderColor] = "#285481";
-			left.Style[HtmlTextWriterStyle.Padding] = "5";
-			left.CssClass = "info";
+			label = new Label();
+			label.Style[HtmlTextWriterStyle.Left] = Unit.Pixel(300).ToString();
+			label.Style[HtmlTextWriterStyle.Top] = Unit.Pixel(190).ToString();				
+			label.Style[HtmlTextWriterStyle.BorderStyle]= "solid";
+			label.Style[HtmlTextWriterStyle.BorderWidth] = "1";
+			label.Style[HtmlTextWriterStyle.BorderColor] = "#285481";
+			label.Style[HtmlTextWriterStyle.Padding] = "5";
+			label.CssClass = "info";
 			// The box is 270x230 with overflow auto, so the credits list scrolls inside it instead
 			// of stretching the dialog.
-			left.Width = Unit.Pixel(270);
-			left.Height = Unit.Pixel(230);
-			left.Style[HtmlTextWriterStyle.Overflow] = "auto";
+			label.Width = Unit.Pixel(270);
+			label.Height = Unit.Pixel(230);
+			label.Style[HtmlTextWriterStyle.Overflow] = "auto";
 			
 			//Infotext
 			StringBuilder cont = new StringBuilder();
@@ -158,40 +158,40 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 			cont.Append("Visual J# © 2008 Microsoft Corporation. All rights reserved.<br>");
 			// The text holds HTML markup. A Label writes Text out without encoding it, so the br
 			// tags render as line breaks.
-			left.Text = cont.ToString();
+			label.Text = cont.ToString();
 	
-			cell.Controls.Add(left);	
+			cell.Controls.Add(label);	
 
 			int posT   = 170;
-			left = new Label();
-			left.Text = "<pre>" + "Webserver Version " + CompassVersion.getAssemblyVersion() + "</pre>";
-			left.CssClass = "info";
-			left.Style[HtmlTextWriterStyle.Top] = Unit.Pixel(posT).ToString();
-			cell.Controls.Add(left);
+			label = new Label();
+			label.Text = "<pre>" + "Webserver Version " + CompassVersion.getAssemblyVersion() + "</pre>";
+			label.CssClass = "info";
+			label.Style[HtmlTextWriterStyle.Top] = Unit.Pixel(posT).ToString();
+			cell.Controls.Add(label);
 
-			left = new Label();
-			left.Text = "<pre>" + WebUser.GetText("#TxGUI1312")  + " " + CompassVersion.getCompassServerVersion(WebUser) + "</pre>";
-			left.CssClass = "info";
-			left.Style[HtmlTextWriterStyle.Top] = Unit.Pixel(posT+12).ToString();
-			cell.Controls.Add(left);
+			label = new Label();
+			label.Text = "<pre>" + WebUser.GetText("#TxGUI1312")  + " " + CompassVersion.getCompassServerVersion(WebUser) + "</pre>";
+			label.CssClass = "info";
+			label.Style[HtmlTextWriterStyle.Top] = Unit.Pixel(posT+12).ToString();
+			cell.Controls.Add(label);
 
-			left = new Label();
-			left.Text = "<pre>" + "&copy; Copyright 2009 Autodesk, Inc." + "<br />" + "All rights reserved." + "</pre>";
-			left.CssClass = "info";
-			left.Style[HtmlTextWriterStyle.Top] = Unit.Pixel(posT+40).ToString();
-			cell.Controls.Add(left);
+			label = new Label();
+			label.Text = "<pre>" + "&copy; Copyright 2009 Autodesk, Inc." + "<br />" + "All rights reserved." + "</pre>";
+			label.CssClass = "info";
+			label.Style[HtmlTextWriterStyle.Top] = Unit.Pixel(posT+40).ToString();
+			cell.Controls.Add(label);
 
-			left = new Label();
-			left.Text = "<pre>" + WebUser.Substitute("#TxCMP4999") + ":" + "<br />" + WebUser.Substitute("$LicenceName") + "<br />" + WebUser.Substitute("$LicenceCompany") + "</pre>";
-			left.CssClass = "info";
-			left.Style[HtmlTextWriterStyle.Top] = Unit.Pixel(posT+80).ToString();
-			cell.Controls.Add(left);
+			label = new Label();
+			label.Text = "<pre>" + WebUser.Substitute("#TxCMP4999") + ":" + "<br />" + WebUser.Substitute("$LicenceName") + "<br />" + WebUser.Substitute("$LicenceCompany") + "</pre>";
+			label.CssClass = "info";
+			label.Style[HtmlTextWriterStyle.Top] = Unit.Pixel(posT+80).ToString();
+			cell.Controls.Add(label);
 
-			left = new Label();
-			left.Text = CompassVersion.getLicenseInfoString(WebUser);
-			left.CssClass = "info";
-			left.Style[HtmlTextWriterStyle.Top] = Unit.Pixel(posT+130).ToString();
-			cell.Controls.Add(left);
+			label = new Label();
+			label.Text = CompassVersion.getLicenseInfoString(WebUser);
+			label.CssClass = "info";
+			label.Style[HtmlTextWriterStyle.Top] = Unit.Pixel(posT+130).ToString();
+			cell.Controls.Add(label);
 
 			row.Controls.Add(cell);
 			table.Rows.Add(row);	
