@@ -56,35 +56,35 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 			row.Cells.Add(cell);
 			cell = new TableCell();
 			const string Button1ID = "Button1";
-			Button b1 = new Button();
-			b1.ID = Button1ID;
-			b1.Text = GlobalFunctions.getText("#TxGUI1415", WebUser, false);
-			b1.CssClass = "button";
-			b1.Click += new EventHandler(buttonOkClick);
+			Button okButton = new Button();
+			okButton.ID = Button1ID;
+			okButton.Text = GlobalFunctions.getText("#TxGUI1415", WebUser, false);
+			okButton.CssClass = "button";
+			okButton.Click += new EventHandler(buttonOkClick);
 			// OK gets focus. Its click only queues returnSelectedIndex for PreRender, so the
 			// grid's selection change is applied first.
-			FocusControl = b1;
+			FocusControl = okButton;
 			cell.HorizontalAlign = HorizontalAlign.Right;
 			cell.Style[HtmlTextWriterStyle.Width] = Unit.Percentage(100).ToString();
-			cell.Controls.Add(b1);
+			cell.Controls.Add(okButton);
 			t.Rows.Add(row);
 			row = new TableRow();
 			row.Cells.Add(cell);
 			row.Cells.Add(new TableCell());
 			cell = new TableCell();
 			const string Button2ID = "Button2";
-			System.Web.UI.HtmlControls.HtmlInputButton b2 = new System.Web.UI.HtmlControls.HtmlInputButton();
-			b2.ID = Button2ID;
-			b2.Value = GlobalFunctions.getText("#TxGUI1416", WebUser, false);
-			b2.Attributes.Add("class", "button");
+			System.Web.UI.HtmlControls.HtmlInputButton cancelButton = new System.Web.UI.HtmlControls.HtmlInputButton();
+			cancelButton.ID = Button2ID;
+			cancelButton.Value = GlobalFunctions.getText("#TxGUI1416", WebUser, false);
+			cancelButton.Attributes.Add("class", "button");
 			// Cancel is a plain HTML button that gets only the client close script, with no server
 			// postback handler.
-			string ss = GetCloseScript();
-			if (ss != null && ss.Length != 0) {
-                b2.Attributes["onClick"] = ss;
+			string closeScript = GetCloseScript();
+			if (closeScript != null && closeScript.Length != 0) {
+                cancelButton.Attributes["onClick"] = closeScript;
 			}
 			cell.HorizontalAlign = HorizontalAlign.Right;
-			cell.Controls.Add(b2);
+			cell.Controls.Add(cancelButton);
 			row.Cells.Add(cell);
 			// OK and Cancel go into the base class button bar, not into the question table.
 			buttonBar.Rows.Add(row);

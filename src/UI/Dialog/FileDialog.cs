@@ -226,13 +226,13 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 			}
 			// With the zip flag the whole archive is unpacked into a new directory and that
 			// directory's path is returned.
-			bool isDataFile = this.fileElement.Flags == Compass2000Server.UI_FILE_DIALOG_FLAG.UFDF_FILE_INPUT_ZIP;
+			bool isZipInput = this.fileElement.Flags == Compass2000Server.UI_FILE_DIALOG_FLAG.UFDF_FILE_INPUT_ZIP;
 			// Create File Path in temp directory
 			string saveFile = this.CreateTempFileName(this.WorkDirectory, fileName);
 			// Save file to server
 			pFile.SaveAs(saveFile);
 			
-			if(isDataFile)
+			if(isZipInput)
 			{
 				needsExtraction = true;
 			}
@@ -240,7 +240,7 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 			{
 				correct=false;
 				string zipFilename = saveFile;
-				if(isDataFile)
+				if(isZipInput)
 				{		
 					saveFile = this.CreateTempDirectory();
 				}
@@ -262,7 +262,7 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 							{
 								uncomprFilename = entry.getName();
 								uncomprFilename = Utils.UnrootPath(uncomprFilename);
-								if(isDataFile)
+								if(isZipInput)
 								{							
 									// Each entry name is unrooted and checked against the target
 									// directory, so an entry such as "../x" fails and is logged
@@ -303,15 +303,15 @@ namespace Autodesk.Productstream.Compass.Webserver.UI.Dialog
 					}
 					// Throwing inside finally is what turns "no matching entry" into the
 					// ArgumentException seen by ok_ButtonClick.
-					if(!(isDataFile) && !correct)
+					if(!(isZipInput) && !correct)
 					{
 						throw new ArgumentException("Could not find match in zip file");
 					}
 				}
 			}
-			// if data file upload -> uploaded file is already saved into folder so
+			// if zip input -> the archive is already unpacked into its folder so
 			// nothing to do.
-			if(!isDataFile)
+			if(!isZipInput)
 			{
 				// check if uploadfile was saved
 				if (!System.IO.File.Exists(saveFile)) {
